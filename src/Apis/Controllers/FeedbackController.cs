@@ -87,12 +87,12 @@ namespace SERP.BaseService.Apis.Controllers
             {
                 // The default "{ }" yields an empty query model. An explicitly empty queryString,
                 // or invalid JSON in either parameter, makes Deserialize throw JsonException.
-                var feedbackQueryModel = JsonSerializer.Deserialize<FeedbackQueryModel>(queryString, null);
+                var feedbackQueryModel = JsonSerializer.Deserialize<FeedbackQueryModel>(queryString);
                 if (!string.IsNullOrWhiteSpace(filter))
                 {
                     // A non-blank filter replaces the queryString result entirely. The two are not
                     // merged.
-                    feedbackQueryModel = JsonSerializer.Deserialize<FeedbackQueryModel>(filter, null);
+                    feedbackQueryModel = JsonSerializer.Deserialize<FeedbackQueryModel>(filter);
                 }
                 
                 // The query parameters below always overwrite the same fields from the JSON,

@@ -1,4 +1,7 @@
+using Microsoft.EntityFrameworkCore;
 using Microsoft.OpenApi.Models;
+using SERP.BaseService.Business;
+using SERP.BaseService.Business.Feedback;
 
 namespace SERP.BaseService.BaseFeedback.Apis
 {
@@ -29,6 +32,8 @@ namespace SERP.BaseService.BaseFeedback.Apis
         public void ConfigureServices(IServiceCollection services)
         {
             services.AddControllers();
+            services.AddDbContext<FeedbackDbContext>(o => o.UseSqlite(Configuration.GetConnectionString("Feedback")));
+            services.AddScoped<IFeedbackService, FeedbackService>();
             // Registers the apiVersion route constraint that the controller route
             // "v{api-version:apiVersion}" depends on. Without this call, that route template
             // cannot be resolved.
@@ -46,6 +51,12 @@ namespace SERP.BaseService.BaseFeedback.Apis
         /// <param name="env">The env.</param>
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
         {
+            // The schema is created from the model on the first start.
+            using (var scope = app.ApplicationServices.CreateScope())
+            {
+                scope.ServiceProvider.GetRequiredService<FeedbackDbContext>().Database.EnsureCreated();
+            }
+
             // The exception page and the Swagger JSON and UI are only mapped in Development. In
             // other environments no Swagger endpoint exists.
             if (env.IsDevelopment())
