@@ -16,11 +16,12 @@ public class FeedbackApiTests : IDisposable
 {
     private readonly string _database = Path.Combine(Path.GetTempPath(), $"feedback-{Guid.NewGuid()}.db");
     private readonly List<WebApplicationFactory<Program>> _programs = new();
+    private readonly Guid _applicationId = Guid.NewGuid();
     private readonly HttpClient _client;
 
     public FeedbackApiTests()
     {
-        _client = Client(Guid.NewGuid());
+        _client = Client(_applicationId);
     }
 
     public void Dispose()
@@ -88,9 +89,8 @@ public class FeedbackApiTests : IDisposable
     public async Task RecordSurvivesRestart()
     {
         var id = await Create(new { feedbackName = "kept" });
-        var applicationId = _client.DefaultRequestHeaders.GetValues("X-Application-Id").Single();
 
-        var client = Client(Guid.Parse(applicationId), restart: true);
+        var client = Client(_applicationId, restart: true);
 
         Assert.Equal("kept", (string)(await Call(client, "GET", $"/{id}"))["data"]!["feedbackName"]);
     }
@@ -216,14 +216,13 @@ public class FeedbackApiTests : IDisposable
     public async Task RecordsAreScopedToTheirApplication()
     {
         var id = await Create(new { feedbackName = "mine" });
-        var applicationId = _client.DefaultRequestHeaders.GetValues("X-Application-Id").Single();
         var stranger = Client(Guid.NewGuid());
 
         Assert.Null((await Call(stranger, "GET", $"/{id}"))["data"]);
         Assert.Empty(Names(await Call(stranger, "GET", "")));
         await Call(stranger, "PUT", $"/{id}", new { id, feedbackName = "theirs" }, HttpStatusCode.BadRequest);
         await Call(stranger, "POST", "/delete/many", new[] { id });
-        Assert.Equal("mine", (string)(await Call(stranger, "GET", $"/{id}?applicationId={applicationId}"))["data"]!["feedbackName"]);
+        Assert.Equal("mine", (string)(await Call(stranger, "GET", $"/{id}?applicationId={_applicationId}"))["data"]!["feedbackName"]);
     }
 
     [Theory]

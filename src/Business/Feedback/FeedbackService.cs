@@ -105,7 +105,7 @@ public class FeedbackService : IFeedbackService
     /// <inheritdoc />
     public async Task<bool> DeleteManyAsync(Guid applicationId, Guid[] ids)
     {
-        await _context.Feedbacks.Where(x => x.ApplicationId == applicationId && ids.Contains(x.Id)).ExecuteDeleteAsync();
+        await Of(applicationId).Where(x => ids.Contains(x.Id)).ExecuteDeleteAsync();
         return true;
     }
 }
