@@ -235,7 +235,7 @@ namespace SERP.BaseService.Apis.Controllers
         /// <returns>ResponseList&lt;FeedbackProcess&gt;.</returns>
         [HttpGet("{id}/process")]
         [ProducesResponseType(typeof(ResponseList<FeedbackProcess>), StatusCodes.Status200OK)]
-        public async Task<IActionResult> CreateProcess(Guid id)
+        public async Task<IActionResult> GetProcess(Guid id)
         {
             var action = await ExecuteFunction(async (actor, applicationId) =>
             {
