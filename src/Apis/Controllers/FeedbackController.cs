@@ -48,14 +48,13 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<FeedbackEntity>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Get(Guid id)
         {
-            var action = await ExecuteFunction<FeedbackEntity>(async (user, applicationId) =>
+            return await ExecuteFunction<FeedbackEntity>(async (user, applicationId) =>
             {
                 // A non-null applicationId from ExecuteFunction takes precedence. The caller's own
                 // ApplicationId is used only when it is null. Every action here follows the same
                 // rule.
                 return await _feedbackService.FindAsync(applicationId ?? user.ApplicationId, id);
             });
-            return action;
         }
 
         /// <summary>
@@ -83,7 +82,7 @@ namespace SERP.BaseService.Apis.Controllers
             [FromQuery] string sort = "",
             [FromQuery] string queryString = "{ }", [FromQuery] string filter = "")
         {
-            var action = await ExecuteFunction<Pagination<FeedbackEntity>>(async (user, applicationId) =>
+            return await ExecuteFunction<Pagination<FeedbackEntity>>(async (user, applicationId) =>
             {
                 // The default "{ }" yields an empty query model. An explicitly empty queryString,
                 // or invalid JSON in either parameter, makes Deserialize throw JsonException.
@@ -110,11 +109,8 @@ namespace SERP.BaseService.Apis.Controllers
                 // page and size are passed on without bounds checks. They default to 1 and 20.
                 feedbackQueryModel.PageSize = size;
                 feedbackQueryModel.CurrentPage = page;
-                var data =
-                    await _feedbackService.GetAllAsync(applicationId ?? user.ApplicationId, feedbackQueryModel);
-                return data;
+                return await _feedbackService.GetAllAsync(applicationId ?? user.ApplicationId, feedbackQueryModel);
             });
-            return action;
         }
 
         /// <summary>
@@ -126,13 +122,12 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<FeedbackEntity>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Create([FromBody] FeedbackRequestModel model)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 // The body is mapped onto a new entity. The controller assigns no Id, so whatever
                 // Id the body carries goes to SaveAsync.
                 return await _feedbackService.SaveAsync(applicationId ?? actor.ApplicationId, AutoMapperUtils.GetIgnoreNullMapper<FeedbackRequestModel, FeedbackEntity>().Map<FeedbackEntity>(model), actor.UserId);
             });
-            return action;
         }
 
         /// <summary>
@@ -145,7 +140,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<FeedbackEntity>), StatusCodes.Status200OK)]
         public async Task<IActionResult> PatchUpdateFeedback(Guid id, [FromBody] FeedbackPatchUpdateRequestModel request)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 var appId = applicationId ?? actor.ApplicationId;
                 var data = await _feedbackService.FindAsync(appId, id);
@@ -159,10 +154,8 @@ namespace SERP.BaseService.Apis.Controllers
                 // The route id overwrites any Id in the body, so the patch always targets the
                 // record checked above.
                 request.Id = id;
-                var purchase = await _feedbackService.PatchUpdateAsync(appId, request, actor.UserId);
-                return purchase;
+                return await _feedbackService.PatchUpdateAsync(appId, request, actor.UserId);
             });
-            return action;
         }
         
         /// <summary>
@@ -175,7 +168,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<FeedbackEntity>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Update(Guid id, [FromBody] FeedbackRequestModel model)
         {
-            var action = await ExecuteFunction(async (user, applicationId) =>
+            return await ExecuteFunction(async (user, applicationId) =>
             {
                 var exist = await _feedbackService.FindAsync(applicationId ?? user.ApplicationId, id);
                 if (exist is null)
@@ -188,7 +181,6 @@ namespace SERP.BaseService.Apis.Controllers
                 exist = AutoMapperUtils.GetIgnoreNullMapper<FeedbackRequestModel, FeedbackEntity>().Map(model, exist);
                 return await _feedbackService.SaveAsync(applicationId ?? user.ApplicationId, exist, user.UserId);
             });
-            return action;
         }
 
         /// <summary>
@@ -200,7 +192,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<FeedbackEntity>), StatusCodes.Status200OK)]
         public async Task<IActionResult> Delete(Guid id)
         {
-            var action = await ExecuteFunction(async (user, applicationId) =>
+            return await ExecuteFunction(async (user, applicationId) =>
             {
                 var exist = await _feedbackService.FindAsync(applicationId ?? user.ApplicationId, id);
                 if (exist is null)
@@ -210,7 +202,6 @@ namespace SERP.BaseService.Apis.Controllers
 
                 return await _feedbackService.DeleteAsync(applicationId ?? user.ApplicationId, id);
             });
-            return action;
         }
         
         /// <param name="deleteIds">deleteIds.</param>
@@ -219,13 +210,12 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseObject<bool>), StatusCodes.Status200OK)]
         public async Task<IActionResult> DeleteMany([FromBody] Guid[] deleteIds)
         {
-            var action = await ExecuteFunction(async (user, applicationId) =>
+            return await ExecuteFunction(async (user, applicationId) =>
             {
                 // Unlike Delete, there is no existence check here. The ids go straight to the
                 // service, and an empty array is passed through as is.
                 return await _feedbackService.DeleteManyAsync(applicationId ?? user.ApplicationId, deleteIds);
             });
-            return action;
         }
 
         /// <summary>
@@ -237,7 +227,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseList<FeedbackProcess>), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetProcess(Guid id)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 var feedback = await _feedbackService.FindAsync(applicationId ?? actor.ApplicationId, id);
                 if (feedback is null)
@@ -248,7 +238,6 @@ namespace SERP.BaseService.Apis.Controllers
                 // The result is null when the record has never had a processing step.
                 return feedback.FeedbackProcesses;
             });
-            return action;
         }
 
         /// <summary>
@@ -260,7 +249,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseList<FeedbackProcess>), StatusCodes.Status200OK)]
         public async Task<IActionResult> CreateProcess(Guid id, [FromBody] FeedbackProcess model)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 var feedback = await _feedbackService.FindAsync(applicationId ?? actor.ApplicationId, id);
                 if (feedback is null)
@@ -299,7 +288,6 @@ namespace SERP.BaseService.Apis.Controllers
                 var save = await _feedbackService.SaveAsync(applicationId ?? actor.ApplicationId, feedback, actor.UserId);
                 return save.FeedbackProcesses;
             });
-            return action;
         }
         
         /// <summary>
@@ -313,7 +301,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseList<FeedbackProcess>), StatusCodes.Status200OK)]
         public async Task<IActionResult> UpdateProcess(Guid id, Guid processId, [FromBody] FeedbackProcess model)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 var feedback = await _feedbackService.FindAsync(applicationId ?? actor.ApplicationId, id);
                 if (feedback is null)
@@ -345,7 +333,6 @@ namespace SERP.BaseService.Apis.Controllers
                 var save = await _feedbackService.SaveAsync(applicationId ?? actor.ApplicationId, feedback, actor.UserId);
                 return save.FeedbackProcesses;
             });
-            return action;
         }
 
         /// <summary>
@@ -358,7 +345,7 @@ namespace SERP.BaseService.Apis.Controllers
         [ProducesResponseType(typeof(ResponseList<FeedbackProcess>), StatusCodes.Status200OK)]
         public async Task<IActionResult> DeleteProcess(Guid id, Guid processId)
         {
-            var action = await ExecuteFunction(async (actor, applicationId) =>
+            return await ExecuteFunction(async (actor, applicationId) =>
             {
                 var feedback = await _feedbackService.FindAsync(applicationId ?? actor.ApplicationId, id);
                 if (feedback is null)
@@ -377,7 +364,6 @@ namespace SERP.BaseService.Apis.Controllers
                 var save = await _feedbackService.SaveAsync(applicationId ?? actor.ApplicationId, feedback, actor.UserId);
                 return save.FeedbackProcesses;
             });
-            return action;
         }
     }
 }
