@@ -84,8 +84,8 @@ namespace SERP.BaseService.Apis.Controllers
         {
             return await ExecuteFunction<Pagination<FeedbackEntity>>(async (user, applicationId) =>
             {
-                // The default "{ }" yields an empty query model. An explicitly empty queryString,
-                // or invalid JSON in either parameter, makes Deserialize throw JsonException.
+                // The default "{ }", which an empty queryString also falls back to, yields an empty
+                // query model. Invalid JSON in either parameter makes Deserialize throw JsonException.
                 var feedbackQueryModel = JsonSerializer.Deserialize<FeedbackQueryModel>(queryString);
                 if (!string.IsNullOrWhiteSpace(filter))
                 {
